@@ -83,7 +83,7 @@ public class GameManager : MonoBehaviour
                 Instantiate(BonusOne, SoulsContainer.transform.GetChild(i).position, Quaternion.identity);
                 Destroy(SoulsContainer.transform.GetChild(i).gameObject);
 
-                i = UnityEngine.Random.Range(0, SoulsContainer.transform.childCount);
+                i = (i + 1 + UnityEngine.Random.Range(0, SoulsContainer.transform.childCount - 1)) % SoulsContainer.transform.childCount;
                 Instantiate(BonusTwo, SoulsContainer.transform.GetChild(i).position, Quaternion.identity);
                 Destroy(SoulsContainer.transform.GetChild(i).gameObject);
             }

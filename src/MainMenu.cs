@@ -127,7 +127,7 @@ public class MainMenu : MonoBehaviour
             yield return null;
         }
 
-        activePanel = null;
+        activePanel = MainPanel;
     }
 
     IEnumerator StartGameCor(int levelID)
