@@ -23,6 +23,7 @@ public static class Host
     {
         Register();
         Engine.Load(0);
+        Engine.Frame();
         for (string line; (line = Console.ReadLine()) != null;) Execute(line);
     }
 
@@ -126,7 +127,7 @@ public static class Host
 
     static void Show(GameObject g)
     {
-        Console.WriteLine($"{g.name}: active={g.activeInHierarchy} position={g.transform.position} angles={g.transform.eulerAngles}");
+        Console.WriteLine($"{g.name}: active={g.activeInHierarchy} position={g.transform.position} angles={g.transform.eulerAngles} children={Format(g.transform.children)}");
         foreach (Component c in g.components.Skip(1))
         {
             var members = new List<string>();
@@ -356,7 +357,7 @@ public static class Host
         GameObject g = Make(name, null, typeof(Door), typeof(Animator), typeof(AudioSource)).At(x, 0);
         foreach (string side in new[] { "1", "2" })
         {
-            GameObject trigger = Make(side, g, typeof(SphereCollider)).At(x, side == "1" ? -1.5f : 1.5f);
+            GameObject trigger = Make(side, g, typeof(SphereCollider)).At(x, side == "1" ? -1 : 1);
             trigger.tag = "Door";
             trigger.Get<SphereCollider>().radius = 1;
         }

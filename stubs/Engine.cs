@@ -26,7 +26,7 @@ namespace UnityEngine
         internal static bool loading;
         internal static int pendingScene = -1;
         static int frame;
-        internal static double time => frame * Time.deltaTime;
+        internal static double time => frame / 50.0;
 
         public static void Frame()
         {
@@ -36,8 +36,8 @@ namespace UnityEngine
             Physics();
             foreach (MonoBehaviour b in Scripts()) Run(b, "Update");
             foreach (Routine r in routines.ToList())
-                if (routines.Contains(r) && frame > r.frame && time >= r.wake - 1e-6) Step(r);
-            foreach (var d in destroys.Where(d => d.at <= time + 1e-6).ToList())
+                if (routines.Contains(r) && frame > r.frame && time >= r.wake - 1e-4) Step(r);
+            foreach (var d in destroys.Where(d => d.at <= time + 1e-4).ToList())
             {
                 destroys.Remove(d);
                 Kill(d.target);
