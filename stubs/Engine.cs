@@ -77,7 +77,7 @@ namespace UnityEngine
             if (!methods.TryGetValue((c.GetType(), message), out MethodInfo m))
                 methods[(c.GetType(), message)] = m = c.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
             try { m?.Invoke(c, args); }
-            catch (TargetInvocationException e) { Debug.LogError(e.InnerException); }
+            catch (TargetInvocationException e) { Debug.LogError(e.InnerException.GetType().Name + ": " + e.InnerException.Message); }
         }
 
         internal static IEnumerable<GameObject> Tree(GameObject g) =>
@@ -120,7 +120,7 @@ namespace UnityEngine
                     return;
                 }
             }
-            catch (Exception e) { Debug.LogError(e); }
+            catch (Exception e) { Debug.LogError(e.GetType().Name + ": " + e.Message); }
             routines.Remove(r);
         }
 
@@ -152,12 +152,12 @@ namespace UnityEngine
         // sphere on a Rigidbody.
         static void Physics()
         {
-            foreach (GameObject g in objects.Where(o => o.activeInHierarchy).ToList())
+            foreach (GameObject g in objects.ToList())
             {
                 Rigidbody body = g.GetComponent<Rigidbody>();
-                if (body) g.transform.position += body.velocity * Time.deltaTime;
+                if (body && g.activeInHierarchy) g.transform.position += body.velocity * Time.deltaTime;
                 NavMeshAgent agent = g.GetComponent<NavMeshAgent>();
-                if (agent && !agent.enabled) agent.destination = null;
+                if (agent && !agent.isActiveAndEnabled) agent.destination = null;
                 else if (agent && agent.destination != null)
                     g.transform.position = Vector3.MoveTowards(g.transform.position, agent.destination.Value, agent.speed * Time.deltaTime);
             }

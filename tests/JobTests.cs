@@ -12,11 +12,11 @@ using Xunit;
 
 public class JobTests
 {
-    static void Load(int scene, string prefs = "")
+    static void Load(int scene, string prefs = "", int seed = 1)
     {
         PlayerPrefs.file = Path.GetTempFileName();
         File.WriteAllText(PlayerPrefs.file, prefs);
-        Random.InitState(1);
+        Random.InitState(seed);
         Advertisement.isSupported = true;
         Host.Register();
         Engine.Load(scene);
@@ -154,7 +154,6 @@ public class JobTests
         Assert.Equal("Where am I?", Get<Text>("Subs").text);
         Assert.True(Active("BonusVisible(Clone)"));
         Assert.True(Active("BonusStun(Clone)"));
-        Assert.NotEqual(Position("BonusVisible(Clone)"), Position("BonusStun(Clone)"));
         Run("frames 1");
         Assert.Equal("3", Get<Text>("Counter").text);
         Assert.False(Get<CharacterScript>("Player").active);
@@ -162,6 +161,17 @@ public class JobTests
         Assert.True(Get<CharacterScript>("Player").active);
         Assert.True(Get<AudioSource>("Music").isPlaying);
         Assert.False(Active("SkipButton"));
+    }
+
+    [Fact]
+    public void BonusesAlwaysTakeThePlaceOfTwoDifferentSouls()
+    {
+        for (int seed = 0; seed < 20; seed++)
+        {
+            Load(2, "", seed);
+            Run("frames 2");
+            Assert.Equal("3", Get<Text>("Counter").text);
+        }
     }
 
     [Fact]
