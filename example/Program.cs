@@ -198,7 +198,7 @@ public static class Host
     static GameObject Panel(string name)
     {
         GameObject panel = Make(name, null, typeof(RectTransform)).Hidden();
-        Make(name + "Title", panel, typeof(Text));
+        Make(name + "Title", panel);
         Make(name + "Button", panel);
         Picture(name + "Fade", panel, new Color(0, 0, 0, 1));
         return panel;
