@@ -248,8 +248,7 @@ public static class Host
     static void Chapter(int id)
     {
         Make("EventSystem", null, typeof(EventSystem));
-        GameObject managerObject = Make("GameManager", null, typeof(GameManager), typeof(ADS), typeof(OptionsScript));
-        GameManager manager = managerObject.Get<GameManager>();
+        GameManager manager = Make("GameManager", null, typeof(GameManager), typeof(ADS), typeof(OptionsScript)).Get<GameManager>();
         manager.CurrentChapterID = id;
         manager.health = 3;
         manager.pausePanel = Make("PausePanel", null, typeof(RectTransform)).Hidden();
