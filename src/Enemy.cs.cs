@@ -105,8 +105,9 @@ public class Enemy : MonoBehaviour
         }
         else
         {
-            // Deactivation takes effect at once and mutes the breath audio, while activation waits
-            // in ActivatedCor.
+            // Deactivation takes effect at once, mutes the breath audio and cancels an activation
+            // still waiting in ActivatedCor.
+            StopCoroutine("ActivatedCor");
             actived = Active;
             GetComponent<NavMeshAgent>().enabled = Active;
             GetComponent<AudioSource>().volume = 0;

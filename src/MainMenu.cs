@@ -162,6 +162,7 @@ public class MainMenu : MonoBehaviour
         ADS ads = FindObjectOfType<ADS>();
         if (ads.CheckAds())
         {
+            PreviousNotFinishedWatchAds.SetActive(true);
             PreviousNotFinishedText.text = PreviousNotFinishedTextWithAds;
         }
         else

@@ -11,12 +11,12 @@ public class Rotator : MonoBehaviour
     {
         if (!isUI)
         {
-            GetComponent<Transform>().eulerAngles += new Vector3(0, 0, 0.1f * speed);
+            GetComponent<Transform>().eulerAngles += new Vector3(0, 0, 0.1f * speed * 60 * Time.deltaTime);
 
         }
         else
         {
-            GetComponent<RectTransform>().eulerAngles += new Vector3(0, 0, 0.1f * speed);
+            GetComponent<RectTransform>().eulerAngles += new Vector3(0, 0, 0.1f * speed * 60 * Time.deltaTime);
         }
     }
 }

@@ -288,16 +288,17 @@ public class JobTests
     public void Bonuses_ShowEveryMarker_OrStunEveryEnemy_ForTheirTime()
     {
         Play(2);
+        // Leaving the first room wakes the enemies; the stun comes before their one-second delay ends.
+        Run("goto BonusStun(Clone)", "frames 2", "wait 1.2");
+        Assert.False(Get<Enemy>("Enemy1").actived || Get<Enemy>("Enemy2").actived);
+        Run("wait 3");
+        Assert.True(Get<Enemy>("Enemy1").actived && Get<Enemy>("Enemy2").actived);
+
         Run("goto BonusVisible(Clone)", "frames 2");
         Assert.True(Active("Enemy1Marker") && Active("Enemy2Marker"));
         Run("wait 3.1");
         Assert.False(Active("Enemy1Marker") || Active("Enemy2Marker"));
         Assert.False(Active("BonusVisible(Clone)"));
-
-        Run("wait 1", "goto BonusStun(Clone)", "frames 2");
-        Assert.False(Get<Enemy>("Enemy1").actived || Get<Enemy>("Enemy2").actived);
-        Run("wait 4.1");
-        Assert.True(Get<Enemy>("Enemy1").actived && Get<Enemy>("Enemy2").actived);
     }
 
     static void Die()
