@@ -313,6 +313,7 @@ public class CharacterScript : MonoBehaviour
         {
             gameManager.enemyArray[i].navMesh.enabled = false;
             gameManager.enemyArray[i].actived = false;
+            gameManager.enemyArray[i].StopCoroutine("ActivatedCor");
             if(enemy!= gameManager.enemyArray[i].gameObject)
             {
                 gameManager.enemyArray[i].gameObject.SetActive(false);

@@ -323,6 +323,12 @@ public class JobTests
         Assert.True(Active("Enemy2") && Active("FirstRoomTrigger"));
         Assert.True(Get<CharacterScript>("Player").active);
         Assert.False(Get<Camera>("Enemy1Body").enabled);
+
+        // Caught within a second of waking: the enemy stays asleep until the player leaves the first room again.
+        GameManager again = Play(3);
+        Run("goto Waypoint1", "frames 2", "goto Enemy1", "frames 1", "wait 16");
+        Assert.Equal(2, again.health);
+        Assert.False(Get<Enemy>("Enemy1").actived);
     }
 
     [Fact]
