@@ -99,8 +99,9 @@ public static class Host
         string[] member = w[2].Split('.');
         Component component = Find(w[1]).components.First(c => c.GetType().Name == member[0]);
         FieldInfo field = component.GetType().GetField(member[1], All);
+        PropertyInfo property = component.GetType().GetProperty(member[1], All);
         if (field != null) field.SetValue(component, Value(w[3], field.FieldType));
-        else component.GetType().GetProperty(member[1], All).SetValue(component, Value(w[3], component.GetType().GetProperty(member[1], All).PropertyType));
+        else property.SetValue(component, Value(w[3], property.PropertyType));
     }
 
     static object Value(string text, Type type) =>
