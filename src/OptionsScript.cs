@@ -56,7 +56,7 @@ public class OptionsScript : MonoBehaviour
     {
         gameManager.lookUpRotate = gameManager.lookUpRotateToggle.GetComponent<Toggle>().isOn;
 
-        Camera.main.transform.localEulerAngles = new Vector3(0, 0, 0);
+        Camera.main.transform.localEulerAngles = Vector3.zero;
 
         if (gameManager.lookUpRotate == true)
         {
